@@ -1,0 +1,44 @@
+using UnityEngine;
+using Umeng;
+
+/// <summary>
+/// 友盟数据统计管理
+/// </summary>
+public class UmengManager : MonoBehaviour {
+
+    private bool isPause = true;
+
+    // Use this for initialization
+    void Start()
+    {
+        // This keeps the object alive across scene loads, so the pause and quit hooks keep
+        // reporting for the whole run.
+        DontDestroyOnLoad(transform.gameObject);
+
+        // This opens the first analytics session when the app starts. Later sessions are reopened
+        // by the pause handler.
+        Analytics.onResume(Analytics.AppKey, Analytics.ChannelId);
+    }
+
+    /// <summary>
+    /// The flag ignores Unity's pause argument and just flips on every call, so the calls must
+    /// alternate pause and resume. It starts true so that the first call reports a pause.
+    /// </summary>
+    void OnApplicationPause()
+    {
+        if (isPause)
+        {
+            Analytics.onPause();
+        }
+        else
+        {
+            Analytics.onResume(Analytics.AppKey, Analytics.ChannelId);
+        }
+        isPause = !isPause;
+    }
+
+    void OnApplicationQuit()
+    {
+        Analytics.onKillProcess();
+    }
+}
