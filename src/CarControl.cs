@@ -44,6 +44,7 @@ public class CarControl : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		if (!GameData.isPhoneControl) PCControl();
 		carCurrentSpeed = wheelBack.rpm * carSpeedConstant;
 
 		// rpm*360/60 is degrees per second. At 60 rpm with a 0.02 s frame, each wheel turns 7.2°.

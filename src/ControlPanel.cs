@@ -129,7 +129,7 @@ public class ControlPanel : MonoBehaviour
             }
         }
 
-        CarControl();
+        if (GameData.isPhoneControl) CarControl();
     }
 
     public void DoGameStart()

@@ -9,7 +9,7 @@ using CommonDll;
 public class GameData
 {
     //是否启用手机控制
-    public const bool isPhoneControl = true;
+    public static bool isPhoneControl = true;
     //游戏主要版本号
     public const int majorNo = 1;
     //游戏代码版本号

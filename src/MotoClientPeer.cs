@@ -84,6 +84,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
         connectNetwork.ShowPanel("通讯中");
         //连接服务器
         Connect();
+        initNetworkCoroutine = StartCoroutine(InitDisconnect());
 
         //初始化友盟的数据
         UmengControl.umengInsta = new UmengControl(CommonMethod.DeCrypt(GameData.checkName), "UMENG_APP_KEY", "UMENG_SECRET", enChannel.Cannel360.ToString(), "104");
@@ -820,8 +821,10 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
             switch (PlayerControl.playerControlInsta.oilLessPanel.beforeOilLessPanel)
             {
                 case enBeforeOilLessPanel.OilLessPanel:
+                    PlayerControl.playerControlInsta.oilLessPanel.HidePanel();
                     break;
                 case enBeforeOilLessPanel.OilPromptPanel:
+                    PlayerControl.playerControlInsta.oilPromptPanel.HidePanel();
                     break;
             }
 
@@ -1208,7 +1211,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
     }
     #endregion
 
-    public void SendData(CommonDll.C2SOperationCode operationCode, Dictionary<byte, object> data, bool encrypt = true)
+    public void SendData(CommonDll.C2SOperationCode operationCode, Dictionary<byte, object> data = null, bool encrypt = true)
     {
 
         // Before logon only the version check and logon go out. Everything else is dropped without

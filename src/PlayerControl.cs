@@ -237,7 +237,7 @@ public class PlayerControl : MonoBehaviour
     public void SetBomb()
     {
         // Each bomb has an even chance of being the slow-down or the reversed steering.
-        if (CommonFunction.RandomHit(0.5f))
+        if (CommonMethod.RandomHit(0.5f))
         {
             this.isBomb1 = true;
             this.bomb1Time = Time.time;

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum enADType
-{
-    NULL, APPX, SSP, AD_360
-}
-
 public class clADData
 {
     public string appId = string.Empty;

@@ -21,7 +21,7 @@ public class clSelectInfo
     /// <summary>
     /// proSelectInfo links to the previous dialog, so these objects form a back chain.
     /// </summary>
-    public clSelectInfo(string selectText,string rightButtonText,string leftButtonText,delSelectCallBack leftCallBack,delSelectCallBack rightCallBack,clSelectInfo proSelectInfo)
+    public clSelectInfo(string selectText,string rightButtonText,string leftButtonText,delSelectCallBack leftCallBack,delSelectCallBack rightCallBack,clSelectInfo proSelectInfo = null)
     {
         this.selectText = selectText;
         this.rightButtonText = rightButtonText;
