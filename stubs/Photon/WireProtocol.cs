@@ -13,7 +13,8 @@ namespace ExitGames.Client.Photon
 {
     public static class WireProtocol
     {
-        // Frame kinds. Hello (client → server, first frame): the app name in UTF-8. KeyExchange: a public key
+        // Frame kinds. Hello (client → server, first frame): the app name in UTF-8; the server echoes it when it
+        // serves that app, and only then is the peer connected. KeyExchange: a public key
         // (SubjectPublicKeyInfo), client first, the server answers with its own. Operation: code byte + parameters
         // (requests and responses alike). SecureOperation: the same, encrypted (nonce 12, tag 16, ciphertext).
         public const byte Hello = 1, KeyExchange = 2, Operation = 3, SecureOperation = 4;
