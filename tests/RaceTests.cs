@@ -68,7 +68,8 @@ public class RaceTests
         // 约 56.5 km/h 行驶 1 秒
         Assert.InRange(GameData.GetCurrentRecord(), 14, 16.5);
 
-        play.Frames(30 * 14);
+        // 读倒计时时离整秒半秒，开始的回包落在哪一帧都一样
+        play.Frames(30 * 14 + 15);
         Assert.StartsWith("[3FBF00]00:45", control.timeDown.text);
         play.Frames(30 * 10);
         Assert.True(play.Player.bombNoControlList[0].gameObject.activeSelf);
