@@ -18,6 +18,10 @@ public class OilPromptPanel : MonoBehaviour
     {
         MotoClientPeer.clientInsta.HideMultPanels(gameObject);
         gameObject.SetActive(true);
+        if (GameData.GuidCheck(enGuid.Oil2))
+        {
+            MotoClientPeer.clientInsta.guidPanel.guidList[(int)enGuidIndex.Oil2].ShowGuid();
+        }
     }
 
     public void HidePanel()

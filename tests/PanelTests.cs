@@ -219,25 +219,43 @@ public class PanelTests
     [Fact]
     public void GuideStepsRunInOrder()
     {
-        using Play play = new Play(setup: s => s.StartGuid = 0).LogOn();
-        List<GuidItem> steps = play.peer.guidPanel.guidList;
-        Assert.True(steps[(int)enGuidIndex.StartGame].gameObject.activeSelf);
-        Play.Click(steps[0].guidButtonListener);
-        Assert.False(steps[0].gameObject.activeSelf);
-        play.Until(() => steps[(int)enGuidIndex.Control_Time].gameObject.activeSelf);
-        Assert.True(play.Player.isPlaying);
-        for (int i = 1; i <= 4; i++)
+        using (Play play = new Play(setup: s => s.StartGuid = 0).LogOn())
         {
-            Assert.Equal(0f, Time.timeScale);
-            Play.Click(steps[i].guidButtonListener);
-            Assert.True(steps[i + 1].gameObject.activeSelf);
-            Assert.Equal(steps[i + 1].guid, GameData.currentGuid);
+            List<GuidItem> steps = play.peer.guidPanel.guidList;
+            Assert.True(steps[(int)enGuidIndex.StartGame].gameObject.activeSelf);
+            Play.Click(steps[0].guidButtonListener);
+            Assert.False(steps[0].gameObject.activeSelf);
+            play.Until(() => steps[(int)enGuidIndex.Control_Time].gameObject.activeSelf);
+            Assert.True(play.Player.isPlaying);
+            for (int i = 1; i <= 4; i++)
+            {
+                Assert.Equal(0f, Time.timeScale);
+                Play.Click(steps[i].guidButtonListener);
+                Assert.True(steps[i + 1].gameObject.activeSelf);
+                Assert.Equal(steps[i + 1].guid, GameData.currentGuid);
+            }
+            Play.Click(steps[5].guidButtonListener);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal("游戏开始了，狂飙吧，少年！", play.Player.movePromptPanel.promptText.text);
+            play.Until(() => play.Sent(C2SOperationCode.GuidDone).Count == 5);
+            Assert.All(play.Sent(C2SOperationCode.GuidDone), d => Assert.Equal((byte)enGuid.Control_Run, d[0]));
         }
-        Play.Click(steps[5].guidButtonListener);
-        Assert.Equal(1f, Time.timeScale);
-        Assert.Equal("游戏开始了，狂飙吧，少年！", play.Player.movePromptPanel.promptText.text);
-        play.Until(() => play.Sent(C2SOperationCode.GuidDone).Count == 5);
-        Assert.All(play.Sent(C2SOperationCode.GuidDone), d => Assert.Equal((byte)enGuid.Control_Run, d[0]));
+
+        // 排名奖励之后的下一局结束：燃料和红点的四步依次出现
+        using (Play play = new Play(setup: s => { s.StartGuid = (byte)enGuid.PositionReward2; s.StartOil = 3; }).LogOn())
+        {
+            List<GuidItem> steps = play.peer.guidPanel.guidList;
+            play.StartRace();
+            play.Player.DoGameCtrol1();
+            play.Until(() => steps[(int)enGuidIndex.Oil1].gameObject.activeSelf);
+            for (int i = (int)enGuidIndex.Oil1; i <= (int)enGuidIndex.Ingot2; i++)
+            {
+                Assert.True(steps[i].gameObject.activeSelf);
+                Play.Click(steps[i].guidButtonListener);
+            }
+            play.Until(() => play.Sent(C2SOperationCode.GuidDone).Count == 2);
+            Assert.Equal(new object[] { (byte)enGuid.Oil2, (byte)enGuid.Ingot2 }, play.Sent(C2SOperationCode.GuidDone).Select(d => d[0]));
+        }
     }
 
     [Fact]
