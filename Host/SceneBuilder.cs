@@ -139,7 +139,6 @@ public static class SceneBuilder
         rear.target = car.transform;
         rear.transform.localPosition = new Vector3(0, 2, -5);
         UIViewport viewport = rear.gameObject.AddComponent<UIViewport>();
-        rear.gameObject.AddComponent<Camera>();
         viewport.sourceCamera = peer.controlPanel.uiCamera;
         viewport.topLeft = Child(root, "ViewTopLeft").transform;
         viewport.topLeft.localPosition = new Vector3(-100, 100, 0);
@@ -157,11 +156,11 @@ public static class SceneBuilder
         player.runEffect = Child(root, "RunEffect", false);
         player.stopEffect = Child(root, "StopEffect", false);
 
-        // 地图上的标记和炸弹
+        // 地图上的标记和炸弹；标记到时间才由 ControlPanel 显示
         int[] showTimes = { 50, 30, 10 };
         foreach (int showTime in showTimes)
         {
-            BombNoControl marker = Add<BombNoControl>(root, "BombNo" + showTime);
+            BombNoControl marker = Add<BombNoControl>(root, "BombNo" + showTime, false);
             marker.showTime = showTime;
             player.bombNoControlList.Add(marker);
         }

@@ -105,7 +105,12 @@ public class RaceTests
         car.position = near.transform.position;
         play.Frames(2);
         Assert.True(near == null);
-        Assert.True(play.Player.isBomb1 || play.Player.isBomb2);
+        // 一次碰撞只有一种效果（车轮不参与触发）
+        Assert.NotEqual(play.Player.isBomb1, play.Player.isBomb2);
+        play.Frames(30 * 7);
+        car.position = GameObject.Find("Bomb1").transform.position;
+        play.Frames(2);
+        Assert.NotEqual(play.Player.isBomb1, play.Player.isBomb2);
 
         play.StartRace();
         bool slowSeen = false, reverseSeen = false;
@@ -156,6 +161,8 @@ public class RaceTests
         play.Player.carControl.wheelBack.rpm = 300;
         play.Frames(30);
         Assert.Equal(record, GameData.GetCurrentRecord());
+        // 复活后新建的场景里，标记也要到时间才显示
+        Assert.All(play.Player.bombNoControlList, m => Assert.False(m.gameObject.activeSelf));
         play.Frames(30 * 5);
         Assert.False(GameData.isRevivePrompt);
         Assert.True(GameData.GetCurrentRecord() > record);

@@ -271,7 +271,8 @@ namespace UnityEngine
 
         static void RunTriggers()
         {
-            List<Collider> all = Active<Collider>().FindAll(c => c.enabled);
+            // Wheel colliders are ray-based and take no part in trigger contacts.
+            List<Collider> all = Active<Collider>().FindAll(c => c.enabled && !(c is WheelCollider));
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             foreach (Collider trigger in all)
             {
