@@ -57,6 +57,22 @@ public class ChatPanel : MonoBehaviour {
                 }
             }
         }
+
+        // 新消息提示：聊天按钮在 1 和 maxScale 之间缩放，直到打开聊天
+        if (chatPrompt != enChatPrompt.NULL) {
+            Transform move = PlayerControl.playerControlInsta.chatMoveObject.transform;
+            if (chatPrompt == enChatPrompt.Big) {
+                if (move.localScale.x >= maxScale)
+                    chatPrompt = enChatPrompt.Small;
+                else
+                    move.localScale = new Vector3(move.localScale.x + Time.deltaTime * promptSpeed, move.localScale.y + Time.deltaTime * promptSpeed, move.localScale.z + Time.deltaTime * promptSpeed);
+            } else {
+                if (move.localScale.x <= 1f)
+                    chatPrompt = enChatPrompt.Big;
+                else
+                    move.localScale = new Vector3(move.localScale.x - Time.deltaTime * promptSpeed, move.localScale.y - Time.deltaTime * promptSpeed, move.localScale.z - Time.deltaTime * promptSpeed);
+            }
+        }
     }
 
     public void SetShowChatButton(UIEventListener showChatButton)                           //初始化PlayingPanel面板时，初始化显示聊天面板按钮并为其添加监听器

@@ -254,15 +254,18 @@ public class PlayerPanel : MonoBehaviour
         }
         else
         {
-            // If the label is hidden but the 0.5 s hold is running, this change gets no label. The
-            // total was already refreshed from GameData.
+            // If the label is hidden but the 0.5 s hold is running, this change gets no label; the
+            // total is refreshed from GameData at once.
             if (oilCoroutine == null)
             {
                 oilChangeLabel.gameObject.transform.localPosition = new Vector3(0.0f, changeInitY, 0.0f);
                 oilChangeLabel.gameObject.SetActive(true);
             }
             else
+            {
+                RefreshOil();
                 return;
+            }
         }
 
         // Positive values get an explicit "+". Zero shows as "0".
@@ -301,7 +304,8 @@ public class PlayerPanel : MonoBehaviour
     public void ShowIngotChangeAnimation(int change)
     {
 
-        // Same rules as the fuel label: add to a visible value, and show nothing during the hold.
+        // Same rules as the fuel label: add to a visible value, and during the hold show no label
+        // but refresh the total.
         if (ingotChangeLabel.gameObject.activeSelf)
         {
             change = int.Parse(ingotChangeLabel.text) + change;
@@ -314,7 +318,10 @@ public class PlayerPanel : MonoBehaviour
                 ingotChangeLabel.gameObject.SetActive(true);
             }
             else
+            {
+                RefreshIngot();
                 return;
+            }
         }
 
         if (change > 0)

@@ -44,6 +44,15 @@ public class PanelTests
     {
         using Play play = new Play().LogOn();
         ChatPanel chat = play.peer.chatPanel;
+        // 聊天关闭时收到的消息（登陆时的提示）让聊天按钮缩放，打开聊天后停止
+        Transform move = play.Player.chatMoveObject.transform;
+        float top = 0;
+        for (int i = 0; i < 6; i++)
+        {
+            play.Frames(1);
+            top = System.Math.Max(top, move.localScale.x);
+        }
+        Assert.True(top > 1.2f);
         Play.Click(play.Player.showChatButton);
         Assert.Equal(0f, Time.timeScale);
 
@@ -64,6 +73,8 @@ public class PanelTests
         Play.Click(chat.hideChatButton);
         play.Until(() => chat.backGround.localScale.y == 0);
         Assert.Equal(1f, Time.timeScale);
+        play.Frames(3);
+        Assert.Equal(1f, move.localScale.x);
         play.Until(() => play.peer.tongGaoControl.tonggaoText.text.Contains("go **** go"), 60);
     }
 
@@ -131,18 +142,28 @@ public class PanelTests
         Assert.Equal("3/5", panel.oilLabel.text);
         play.Until(() => panel.oilLabel.text == "4/5");
         Assert.Single(play.Sent(C2SOperationCode.RecoverOil));
+        // 浮字落下后 0.5 秒的停留中又有变化：不再浮字，总数立即刷新
+        Play.Call(play.peer, "RecoverOil");
+        for (int i = 0; i < 900 && GameData.GetOil() != 5; i++)
+        {
+            Engine.Step(0.0005f);
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.Equal("5/5", panel.oilLabel.text);
 
         // SDK 积分换成红点
         play.peer.UpdatePoints("9");
         Assert.Equal("+3", panel.ingotChangeLabel.text);
         play.Until(() => panel.ingotLabel.text == "9");
+        play.peer.UpdatePoints("11");
+        Assert.Equal("11", panel.ingotLabel.text);
         play.Frames(20);
 
         Play.Click(play.Player.gameStartPanel.startButton);
         play.Until(() => panel.oilChangeLabel.gameObject.activeSelf);
         Assert.Equal("-1", panel.oilChangeLabel.text);
         play.Until(() => play.Player.isPlaying);
-        Assert.Equal("3/5", panel.oilLabel.text);
+        Assert.Equal("4/5", panel.oilLabel.text);
     }
 
     [Fact]

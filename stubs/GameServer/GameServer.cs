@@ -159,8 +159,9 @@ public class GameServer
         else if (p == null) return; // everything else needs a logged-on player
         else if (code == C2SOperationCode.StartGameCode)
         {
-            if (IsEnableOil && p.Oil < GameOilCount) { Prompt(s, "汽油不足，无法开始游戏！"); return; }
-            if (IsEnableOil)
+            // A start resent for the race the player already paid for (still InGame) costs nothing again.
+            if (!p.InGame && IsEnableOil && p.Oil < GameOilCount) { Prompt(s, "汽油不足，无法开始游戏！"); return; }
+            if (!p.InGame && IsEnableOil)
             {
                 p.Oil -= GameOilCount;
                 SendOil(s);
