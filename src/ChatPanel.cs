@@ -65,12 +65,12 @@ public class ChatPanel : MonoBehaviour {
                 if (move.localScale.x >= maxScale)
                     chatPrompt = enChatPrompt.Small;
                 else
-                    move.localScale = new Vector3(move.localScale.x + Time.deltaTime * promptSpeed, move.localScale.y + Time.deltaTime * promptSpeed, move.localScale.z + Time.deltaTime * promptSpeed);
+                    move.localScale += Vector3.one * (Time.deltaTime * promptSpeed);
             } else {
                 if (move.localScale.x <= 1f)
                     chatPrompt = enChatPrompt.Big;
                 else
-                    move.localScale = new Vector3(move.localScale.x - Time.deltaTime * promptSpeed, move.localScale.y - Time.deltaTime * promptSpeed, move.localScale.z - Time.deltaTime * promptSpeed);
+                    move.localScale -= Vector3.one * (Time.deltaTime * promptSpeed);
             }
         }
     }

@@ -144,11 +144,7 @@ public class PanelTests
         Assert.Single(play.Sent(C2SOperationCode.RecoverOil));
         // 浮字落下后 0.5 秒的停留中又有变化：不再浮字，总数立即刷新
         Play.Call(play.peer, "RecoverOil");
-        for (int i = 0; i < 900 && GameData.GetOil() != 5; i++)
-        {
-            Engine.Step(0.0005f);
-            System.Threading.Thread.Sleep(1);
-        }
+        play.Until(() => GameData.GetOil() == 5, dt: 0.0005f);
         Assert.Equal("5/5", panel.oilLabel.text);
 
         // SDK 积分换成红点

@@ -57,14 +57,14 @@ public sealed class Play : IDisposable
 
     public PlayerControl Player => PlayerControl.playerControlInsta;
 
-    /// <summary>Steps frames (1/30 s of game time each) until the condition holds; fails after 10 s of real time.</summary>
-    public void Until(Func<bool> condition, float seconds = 10)
+    /// <summary>Steps frames (dt of game time each) until the condition holds; fails after 10 s of real time.</summary>
+    public void Until(Func<bool> condition, float seconds = 10, float dt = 1f / 30f)
     {
         Stopwatch watch = Stopwatch.StartNew();
         while (!condition())
         {
             Assert.True(watch.Elapsed.TotalSeconds < seconds, "condition not reached in time");
-            Engine.Step(1f / 30f);
+            Engine.Step(dt);
             Thread.Sleep(1);
         }
     }

@@ -160,9 +160,9 @@ public class GameServer
         else if (code == C2SOperationCode.StartGameCode)
         {
             // A start resent for the race the player already paid for (still InGame) costs nothing again.
-            if (!p.InGame && IsEnableOil && p.Oil < GameOilCount) { Prompt(s, "汽油不足，无法开始游戏！"); return; }
             if (!p.InGame && IsEnableOil)
             {
+                if (p.Oil < GameOilCount) { Prompt(s, "汽油不足，无法开始游戏！"); return; }
                 p.Oil -= GameOilCount;
                 SendOil(s);
             }
