@@ -94,6 +94,7 @@ public class ControlPanel : MonoBehaviour
             if (ad <= 0)
             {
                 PlayerControl.playerControlInsta.DoCrash();
+                return;
             }
             else
             {

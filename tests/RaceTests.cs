@@ -80,6 +80,7 @@ public class RaceTests
         // 时间到：撞毁，没有剩余时间可复活，直接结束
         play.Until(() => play.Player.gameEndPanel.gameObject.activeSelf);
         Assert.Single(play.Sent(C2SOperationCode.DataCode));
+        Assert.All(play.Player.bombNoControlList, m => Assert.False(m.gameObject.activeSelf));
     }
 
     [Fact]
