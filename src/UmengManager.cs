@@ -21,11 +21,11 @@ public class UmengManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The flag ignores Unity's pause argument and just flips on every call, so the calls must
-    /// alternate pause and resume. It starts true so that the first call reports a pause.
+    /// The flag follows Unity's pause argument, so a not-paused call at startup reports a resume.
     /// </summary>
-    void OnApplicationPause()
+    void OnApplicationPause(bool pauseStatus)
     {
+        isPause = pauseStatus;
         if (isPause)
         {
             Analytics.onPause();
@@ -34,7 +34,6 @@ public class UmengManager : MonoBehaviour {
         {
             Analytics.onResume(Analytics.AppKey, Analytics.ChannelId);
         }
-        isPause = !isPause;
     }
 
     void OnApplicationQuit()

@@ -57,8 +57,9 @@ public class StartAndScreenTests
 
         UmengControl.umengInsta.StartLevel("1");
         UmengControl.umengInsta.FinishLevelWithCarID("u", "c", "1");
-        Engine.Broadcast("OnApplicationPause");
-        Engine.Broadcast("OnApplicationPause");
+        Engine.Broadcast("OnApplicationPause", false);
+        Engine.Broadcast("OnApplicationPause", true);
+        Engine.Broadcast("OnApplicationPause", false);
         Application.Quit();
         GameObject example = new GameObject("Example");
         example.AddComponent<Example>();
@@ -68,7 +69,7 @@ public class StartAndScreenTests
         GUI.Click(new Vector2(400, 350));
         play.Frames(1);
         Assert.Equal(new[] { "Analytics.UpdateOnlineConfig", "Analytics.GetConfigParamForKey Cannel360104", "GA.StartLevel 1",
-            "Analytics.Event FinishLevelWithCarID u;c;1", "Analytics.onPause", "Analytics.onResume",
+            "Analytics.Event FinishLevelWithCarID u;c;1", "Analytics.onResume", "Analytics.onPause", "Analytics.onResume",
             "Analytics.StartWithAppKeyAndChannelId app key App Store", "Analytics.SetLogEnabled True", "GA.StartLevel your level name",
             "Analytics.onKillProcess", "GA.FinishLevel your level name" }, Umeng.Analytics.reports.Select(r => r.Trim()));
     }
