@@ -37,7 +37,9 @@ public class SelectPanel : MonoBehaviour
         
         HideSelect();
 
-        MotoClientPeer.clientInsta.ShowAllPanels();
+        // A queued dialog reopened by HideSelect keeps the panels hidden behind it.
+        if (currentSelectInfo == null)
+            MotoClientPeer.clientInsta.ShowAllPanels();
     }
 
     void OnRightButtonClick(Object obj)
@@ -50,7 +52,8 @@ public class SelectPanel : MonoBehaviour
 
         HideSelect();
 
-        MotoClientPeer.clientInsta.ShowAllPanels();
+        if (currentSelectInfo == null)
+            MotoClientPeer.clientInsta.ShowAllPanels();
     }
 
     public void ShowSelect(string selectText, delSelectCallBack leftCallBack, delSelectCallBack rightCallBack, string leftText = "确定", string rightText = "取消")
