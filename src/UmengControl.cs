@@ -62,9 +62,13 @@ public class UmengControl
         if (this.adType != enADType.NULL) return true;
         if (this.InitOnlineConfig())
         {
-            // The chosen type must have registered data, but every registered type is then passed
-            // to the Java side, not only the chosen one.
-            if (!this.adDatas.ContainsKey(adType)) return false;
+            // The chosen type must have registered data, else it is cleared so a later call is not
+            // taken as ready. Every registered type is then passed to the Java side, not only the chosen one.
+            if (!this.adDatas.ContainsKey(adType))
+            {
+                this.adType = enADType.NULL;
+                return false;
+            }
             //遍历加载广告数据
             foreach (var kv in this.adDatas)
             {
