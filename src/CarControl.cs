@@ -154,7 +154,7 @@ public class CarControl : MonoBehaviour
 		// While rolling backward, the brake holds alongside forward torque.
 		if(wheelBack.rpm < 0)
 		{
-			wheelBack.brakeTorque = 50f;
+			wheelBack.brakeTorque = GameData.carBreakTorque;
 		}
 
 		wheelBack.motorTorque = carData.carMotorTorque - GetCarDrag();
@@ -170,7 +170,7 @@ public class CarControl : MonoBehaviour
 		// Moving forward, S only brakes. Reverse torque applies once speed is 0 or below.
 		if(carCurrentSpeed > 0)
 		{
-			wheelBack.brakeTorque = 50f;
+			wheelBack.brakeTorque = GameData.carBreakTorque;
 			if((int)carCurrentSpeed > 0)
 			{
 				GameData.PlayGameSound(enSound.BreakSound);
@@ -193,7 +193,7 @@ public class CarControl : MonoBehaviour
 
 		// Includes reversing. Below 20 the drag brakes; above it, a reverse torque of drag/4 slows
 		// the car.
-		if(carCurrentSpeed < 20)
+		if(carCurrentSpeed < GameData.minSpeed)
 		{
 			wheelBack.brakeTorque = Mathf.Abs(GetCarDrag());
 		}
@@ -254,15 +254,15 @@ public class CarControl : MonoBehaviour
 			float rotateRateTemp = 1f;
 			if(isBreak)
 			{
-				rotateRateTemp = 0.8f;
+				rotateRateTemp = GameData.breakRotateRate;
 			}
 			else if(!isRun)
 			{
-				rotateRateTemp = 0.9f;
+				rotateRateTemp = GameData.noRunRotateRate;
 			}
 			Debug.Log("rotateRate=" + rotateRateTemp);
 			float rotatePowerTemp = Mathf.Pow(Mathf.Abs(carCurrentSpeed), carData.rotatePower * rotateRateTemp);
-			rotatePowerTemp = Mathf.Pow(rotatePowerTemp, 1.001f);
+			rotatePowerTemp = Mathf.Pow(rotatePowerTemp, GameData.power2);
 			if(rotatePowerTemp >= carData.minfactor)
 			{
 				// Since rotatePowerTemp ≥ minfactor, the angle never exceeds wheelRotate.
@@ -278,14 +278,14 @@ public class CarControl : MonoBehaviour
 		float absSpeed = Mathf.Abs(carCurrentSpeed);
 		// Drag keeps the sign of the speed. Below 20 it is held at 20^dragPower, and zero speed
 		// returns 0, which avoids dividing by zero.
-		if(absSpeed >= 20)
+		if(absSpeed >= GameData.minSpeed)
 		{
 			float Drag = Mathf.Pow(absSpeed, carData.dragPower) * carCurrentSpeed / absSpeed;
 			return Drag;
 		}
 		else if(absSpeed > 0)
 		{
-			return Mathf.Pow(20, carData.dragPower) * carCurrentSpeed / absSpeed;
+			return Mathf.Pow(GameData.minSpeed, carData.dragPower) * carCurrentSpeed / absSpeed;
 		}
 		return 0f;
 	}

@@ -167,15 +167,12 @@ public class GuidItem : MonoBehaviour {
             case enGuid.Oil2:
                 PlayerControl.playerControlInsta.oilPromptPanel.OnGetOilClick(obj);
                 MotoClientPeer.clientInsta.SendGuidDone(enGuid.Oil2);
-                // Fixed index 16 holds the step that follows Oil2; reordering guidList breaks
-                // this.
-                MotoClientPeer.clientInsta.guidPanel.guidList[16].ShowGuid();
+                MotoClientPeer.clientInsta.guidPanel.guidList[(int)enGuidIndex.Ingot1].ShowGuid();
                 
                 break;
             case enGuid.Ingot1:
                 PlayerControl.playerControlInsta.playerPanel.OnIngotClick(obj);
-                // Fixed index 17, the step after Ingot1.
-                MotoClientPeer.clientInsta.guidPanel.guidList[17].ShowGuid();
+                MotoClientPeer.clientInsta.guidPanel.guidList[(int)enGuidIndex.Ingot2].ShowGuid();
 
                 break;
             case enGuid.Ingot2:

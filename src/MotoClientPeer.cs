@@ -87,7 +87,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
         initNetworkCoroutine = StartCoroutine(InitDisconnect());
 
         //初始化友盟的数据
-        UmengControl.umengInsta = new UmengControl(CommonMethod.DeCrypt(GameData.checkName), "UMENG_APP_KEY", "UMENG_SECRET", enChannel.Cannel360.ToString(), "104");
+        UmengControl.umengInsta = new UmengControl(CommonMethod.DeCrypt(GameData.checkName), "UMENG_APP_KEY", "UMENG_SECRET", enChannel.Cannel360.ToString(), GameData.versionCode);
         UmengControl.umengInsta.AddAdData(enADType.APPX, "APPX_APP_ID", "APPX_SECRET");
         UmengControl.umengInsta.AddAdData(enADType.SSP, "SSP_APP_ID", "SSP_AD_ID");
         UmengControl.umengInsta.AddAdData(enADType.AD_360, "AD_360_APP_ID", string.Empty);
@@ -100,7 +100,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
         if (isCheckTime)
         {
             //计算当前时间和最后连接的时间之间的时间间隔
-            float time = (float)(3 - (DateTime.Now - lastConnectTime).TotalSeconds);
+            float time = (float)(GameData.connectTime - (DateTime.Now - lastConnectTime).TotalSeconds);
             //如果时间合适的话
             if (time > 0)
             {
@@ -144,7 +144,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
     //刚刚打开游戏 5秒取消ui显示
     IEnumerator InitDisconnect()
     {
-        yield return new WaitForSeconds(5f);
+        yield return new WaitForSeconds(GameData.firstConnectTime);
         // Only acts when the peer is still not connected and no account has ever been received. A
         // player who has logged on before is not dropped by this timer.
         if (photonPeer.PeerState != PeerStateValue.Connected && GameData.account == string.Empty)
@@ -671,8 +671,8 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
 	/// </summary>
     IEnumerator RevivePromptCoroutine()
     {
-        // This 5-second wait matches the "5秒内不计时" text shown when the revive starts.
-        yield return new WaitForSeconds(5);
+        // This wait matches the "5秒内不计时" text shown when the revive starts.
+        yield return new WaitForSeconds(GameData.revivePromptTime);
 
         GameData.isRevivePrompt = false;
         revivePromptCoroutine = null;

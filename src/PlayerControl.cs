@@ -134,9 +134,7 @@ public class PlayerControl : MonoBehaviour
             }
             if (isBomb1)
             {
-                // The 6 here must match the 6-second wait in Bomb1, or the label and the effect
-                // end at different times.
-                float timer = 6 - (Time.time - this.bomb1Time);
+                float timer = GameData.bomb1Time - (Time.time - this.bomb1Time);
                 if (timer >= 0)
                 {
                     MotoClientPeer.clientInsta.controlPanel.runBomb1Label.text = "减速剩余" + timer.ToString("0.0") + "秒";
@@ -144,8 +142,7 @@ public class PlayerControl : MonoBehaviour
             }
             if (isBomb2)
             {
-                // The 5 here must match the 5-second wait in Bomb2.
-                float timer = 5 - (Time.time - this.bomb2Time);
+                float timer = GameData.bomb2Time - (Time.time - this.bomb2Time);
                 if (timer >= 0)
                 {
                     MotoClientPeer.clientInsta.controlPanel.bomb2Label.text = "反向剩余" + timer.ToString("0.0") + "秒";
@@ -242,8 +239,8 @@ public class PlayerControl : MonoBehaviour
             this.isBomb1 = true;
             this.bomb1Time = Time.time;
             MotoClientPeer.clientInsta.controlPanel.runBomb1Label.gameObject.SetActive(true);
-            MotoClientPeer.clientInsta.controlPanel.runBomb1Label.text = "减速剩余" + (byte)6 + "秒";
-            this.movePromptPanel.ShowPanel("炸弹效果.慢速：" + (byte)6 + "秒内无法加速！");
+            MotoClientPeer.clientInsta.controlPanel.runBomb1Label.text = "减速剩余" + GameData.bomb1Time + "秒";
+            this.movePromptPanel.ShowPanel("炸弹效果.慢速：" + GameData.bomb1Time + "秒内无法加速！");
             if (this.bomb1Coroutine != null)
             {
                 // A second slow-down bomb restarts the 6 seconds instead of stacking.
@@ -263,8 +260,8 @@ public class PlayerControl : MonoBehaviour
                 MotoClientPeer.clientInsta.controlPanel.LeftRightButtonChange();
             }
             MotoClientPeer.clientInsta.controlPanel.bomb2Label.gameObject.SetActive(true);
-            MotoClientPeer.clientInsta.controlPanel.bomb2Label.text = "反向剩余" + (byte)5 + "秒";
-            this.movePromptPanel.ShowPanel("炸弹效果.反向：" + (byte)5 + "秒内左右转向键互换！");
+            MotoClientPeer.clientInsta.controlPanel.bomb2Label.text = "反向剩余" + GameData.bomb2Time + "秒";
+            this.movePromptPanel.ShowPanel("炸弹效果.反向：" + GameData.bomb2Time + "秒内左右转向键互换！");
             if (this.bomb2Coroutine != null)
             {
                 StopCoroutine(this.bomb2Coroutine);
@@ -275,7 +272,7 @@ public class PlayerControl : MonoBehaviour
 
     IEnumerator Bomb1()
     {
-        yield return new WaitForSeconds(6);
+        yield return new WaitForSeconds(GameData.bomb1Time);
         this.isBomb1 = false;
         this.bomb1Coroutine = null;
         MotoClientPeer.clientInsta.controlPanel.runBomb1Label.gameObject.SetActive(false);
@@ -283,7 +280,7 @@ public class PlayerControl : MonoBehaviour
 
     IEnumerator Bomb2()
     {
-        yield return new WaitForSeconds(5);
+        yield return new WaitForSeconds(GameData.bomb2Time);
         this.isBomb2 = false;
         MotoClientPeer.clientInsta.controlPanel.LeftRightButtonChange();
         this.bomb2Coroutine = null;

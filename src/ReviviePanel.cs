@@ -42,11 +42,11 @@ public class ReviviePanel : MonoBehaviour
                 OnEnable();
             }
             else
-                MotoClientPeer.clientInsta.guidPanel.guidList[6].ShowGuid();
+                MotoClientPeer.clientInsta.guidPanel.guidList[(int)enGuidIndex.Revivie].ShowGuid();
         }
         else if (GameData.GuidCheck(enGuid.GameEnd))
         {
-            MotoClientPeer.clientInsta.guidPanel.guidList[9].ShowGuid();
+            MotoClientPeer.clientInsta.guidPanel.guidList[(int)enGuidIndex.GameEnd].ShowGuid();
         }
     }
 

@@ -52,7 +52,7 @@ public class RewardPanel : MonoBehaviour
                     backGround.localScale = Vector3.one;
                     //引导
                     if (GameData.GuidCheck(enGuid.PositionReward2))
-                        MotoClientPeer.clientInsta.guidPanel.guidList[13].ShowGuid();
+                        MotoClientPeer.clientInsta.guidPanel.guidList[(int)enGuidIndex.PositionReward2].ShowGuid();
                 }
             }
         }
