@@ -48,32 +48,32 @@ public class CarControl : MonoBehaviour
 		carCurrentSpeed = wheelBack.rpm * carSpeedConstant;
 
 		// rpm*360/60 is degrees per second. At 60 rpm with a 0.02 s frame, each wheel turns 7.2°.
-		float dis = wheelBack.rpm * 360 * Time.deltaTime / 60;
+		float wheelAngle = wheelBack.rpm * 360 * Time.deltaTime / 60;
 		// Back visuals are optional; the front ones must be assigned.
 		if (wheelBackLTransform != null)
 		{
-			wheelBackLTransform.Rotate(new Vector3(dis, 0, 0));
+			wheelBackLTransform.Rotate(new Vector3(wheelAngle, 0, 0));
 		}
 		if (wheelBackRTransform != null)
 		{
-			wheelBackRTransform.Rotate(new Vector3(dis, 0, 0));
+			wheelBackRTransform.Rotate(new Vector3(wheelAngle, 0, 0));
 		}
-		wheelLTransform.Rotate(new Vector3(dis, 0, 0));
-		wheelRTransform.Rotate(new Vector3(dis, 0, 0));
+		wheelLTransform.Rotate(new Vector3(wheelAngle, 0, 0));
+		wheelRTransform.Rotate(new Vector3(wheelAngle, 0, 0));
 	}
 
 	void FixedUpdate()
 	{
-		float absDis = Mathf.Abs(carCurrentSpeed);
+		float absSpeed = Mathf.Abs(carCurrentSpeed);
 		// Log of 0 is -infinity and speeds under 1 give negatives, so the clamp below keeps pitch
 		// at least 1. Speed 100 gives 0.5 + 0.5, so pitch 2.
-		float pitch = Mathf.Log(absDis, 100) / 2 + absDis / 200f; 
+		float pitch = Mathf.Log(absSpeed, 100) / 2 + absSpeed / 200f; 
 		if(pitch < 0)
 		{
 			pitch = 0;
 		}
 		PlayerControl.playerControlInsta.runAudioSource.pitch = 1f + pitch;
-		PlayerControl.playerControlInsta.gameCamera.transform.localPosition = new Vector3(PlayerControl.playerControlInsta.gameCamera.transform.localPosition.x, PlayerControl.playerControlInsta.gameCamera.transform.localPosition.y, -absDis / 100f);
+		PlayerControl.playerControlInsta.gameCamera.transform.localPosition = new Vector3(PlayerControl.playerControlInsta.gameCamera.transform.localPosition.x, PlayerControl.playerControlInsta.gameCamera.transform.localPosition.y, -absSpeed / 100f);
 
 		if(!GameData.isAlone)
 		{

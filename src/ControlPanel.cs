@@ -87,11 +87,11 @@ public class ControlPanel : MonoBehaviour
         {
             // Rounded up so the clock shows 00:01 until the last fraction of a second has passed,
             // e.g. 59.2 seconds left shows as 60.
-            int ad = (int)Mathf.Ceil(GameData.gameTimeCount - GameData.gameTime);
+            int residueTime = (int)Mathf.Ceil(GameData.gameTimeCount - GameData.gameTime);
 
             // When time runs out the player crashes, and DoCrash is called again every frame while
-            // ad stays at or below zero.
-            if (ad <= 0)
+            // residueTime stays at or below zero.
+            if (residueTime <= 0)
             {
                 PlayerControl.playerControlInsta.DoCrash();
                 return;
@@ -100,16 +100,16 @@ public class ControlPanel : MonoBehaviour
             {
                 // The byte cast keeps minutes below 256, so limits of 256 minutes or more wrap
                 // around.
-                string m = ((byte)(ad / 60)).ToString();
-                string s = ((byte)(ad % 60)).ToString();
+                string m = ((byte)(residueTime / 60)).ToString();
+                string s = ((byte)(residueTime % 60)).ToString();
                 // Left-pads to two digits, e.g. "5" becomes "05".
                 for (; m.Length != 2; m = "0" + m) ;
                 for (; s.Length != 2; s = "0" + s) ;
 
                 // The colour fades from green to red as time runs out: with 60 seconds total and
                 // 15 left, r = 191 and g = 63.
-                byte r = (byte)(255.0f * (1 - (float)ad / (float)GameData.gameTimeCount));
-                byte g = (byte)(255.0f * (float)ad / (float)(GameData.gameTimeCount));
+                byte r = (byte)(255.0f * (1 - (float)residueTime / (float)GameData.gameTimeCount));
+                byte g = (byte)(255.0f * (float)residueTime / (float)(GameData.gameTimeCount));
                 byte b = 0x00;
 
                 // The NGUI colour tag "[RRGGBB]" in front of the text sets the label colour.
@@ -120,7 +120,7 @@ public class ControlPanel : MonoBehaviour
             // after that.
             foreach (BombNoControl bombNoControl in PlayerControl.playerControlInsta.bombNoControlList)
             {
-                if (bombNoControl.showTime >= ad)
+                if (bombNoControl.showTime >= residueTime)
                 {
                     if (!bombNoControl.gameObject.activeSelf)
                     {

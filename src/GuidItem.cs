@@ -59,12 +59,12 @@ public class GuidItem : MonoBehaviour {
     {
         // Elapsed time is measured with the wall clock, so the motion keeps going while
         // Time.timeScale is 0 during guide pauses.
-        float currentSpeedTemp = (float)(DateTime.Now - lastTime).TotalSeconds;
-        if (currentSpeedTemp > 1)
+        float elapsedSeconds = (float)(DateTime.Now - lastTime).TotalSeconds;
+        if (elapsedSeconds > 1)
         {
             // A gap longer than a second, such as after resuming, produces no movement that frame
             // instead of a jump.
-            currentSpeedTemp = 0;
+            elapsedSeconds = 0;
         }
         if (isMoveForward)
         {
@@ -72,7 +72,7 @@ public class GuidItem : MonoBehaviour {
             {
                 // At 50 units per second over 20 units, each sweep takes about 0.4 s; it can
                 // overshoot slightly before turning back.
-                spritTransform.localPosition = new Vector3(spritTransform.localPosition.x + spritSpeed * currentSpeedTemp, 0, 0);
+                spritTransform.localPosition = new Vector3(spritTransform.localPosition.x + spritSpeed * elapsedSeconds, 0, 0);
             }
             else
             {
@@ -83,7 +83,7 @@ public class GuidItem : MonoBehaviour {
         {
             if (spritTransform.localPosition.x > 0)
             {
-                spritTransform.localPosition = new Vector3(spritTransform.localPosition.x - spritSpeed * currentSpeedTemp, 0, 0);
+                spritTransform.localPosition = new Vector3(spritTransform.localPosition.x - spritSpeed * elapsedSeconds, 0, 0);
 
             }
             else

@@ -334,9 +334,9 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
             {
                 GameData.downUrl = url;
 
-                // OnAloneOkButton switches to offline and CommoitUpdate opens the download URL and
+                // OnAloneOkButton switches to offline and CommitUpdate opens the download URL and
                 // quits. They are passed in that order to match the "进入单机" and "我要更新" labels.
-                selectPanel.ShowSelect("游戏有更新，更新后你将体验更多的游戏内容，是否立即更新？", OnAloneOkButton, CommoitUpdate, "进入单机", "我要更新");
+                selectPanel.ShowSelect("游戏有更新，更新后你将体验更多的游戏内容，是否立即更新？", OnAloneOkButton, CommitUpdate, "进入单机", "我要更新");
 
                 return;
             }
@@ -370,7 +370,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
         SendData(C2SOperationCode.Logon, sendData);
     }
 
-    void CommoitUpdate()
+    void CommitUpdate()
     {
         // downUrl is set in DoVersion just before this dialog is offered.
         Application.OpenURL(GameData.downUrl);
@@ -965,7 +965,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
             // 3-second throttle.
             if (GameData.account == string.Empty)
             {
-                selectPanel.ShowSelect("无法连接服务器，是否进入单机模式？", OnAloneCancleButton, OnAloneOkButton,"重连网络","进入单机");
+                selectPanel.ShowSelect("无法连接服务器，是否进入单机模式？", OnAloneCancelButton, OnAloneOkButton,"重连网络","进入单机");
 
             }
             else
@@ -977,7 +977,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
                         GameData.gameStatueCount == enGameStatueCount.End ||
                         GameData.gameStatueCount == enGameStatueCount.Revivie )
                     {
-                        selectPanel.ShowSelect("无法连接服务器，是否进入单机模式？", OnAloneCancleButton, OnAloneOkButton,"重连网络","进入单机");
+                        selectPanel.ShowSelect("无法连接服务器，是否进入单机模式？", OnAloneCancelButton, OnAloneOkButton,"重连网络","进入单机");
                         return;
                     }
                     //===================================================
@@ -1011,7 +1011,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
         CreateMotorScene();
     }
 
-    void OnAloneCancleButton()
+    void OnAloneCancelButton()
     {
         Connect();
         connectNetwork.ShowPanel("通讯中");

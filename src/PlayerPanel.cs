@@ -65,7 +65,7 @@ public class PlayerPanel : MonoBehaviour
     void Start()
     {
         changeNickButton.onClick = OnChangeNickNameButtonClick;
-        commoitButton.onClick = OnCommoitButtonClick;
+        commoitButton.onClick = OnCommitButtonClick;
         hideChangePanel.onClick = OnHideChangeClick;
 
         bestRecordListener.onClick = MotoClientPeer.clientInsta.OnOtherButtonClick;
@@ -158,7 +158,7 @@ public class PlayerPanel : MonoBehaviour
         changeNickNamePanel.SetActive(true);
         MotoClientPeer.clientInsta.HideMultPanels(this.gameObject);
     }
-    private void OnCommoitButtonClick(Object obj)
+    private void OnCommitButtonClick(Object obj)
     {
         PlayerControl.playerControlInsta.ChangeNickName(newNickName.text);
         changeNickNamePanel.SetActive(false);
