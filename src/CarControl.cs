@@ -280,8 +280,7 @@ public class CarControl : MonoBehaviour
 		// returns 0, which avoids dividing by zero.
 		if(absSpeed >= GameData.minSpeed)
 		{
-			float Drag = Mathf.Pow(absSpeed, carData.dragPower) * carCurrentSpeed / absSpeed;
-			return Drag;
+			return Mathf.Pow(absSpeed, carData.dragPower) * carCurrentSpeed / absSpeed;
 		}
 		else if(absSpeed > 0)
 		{

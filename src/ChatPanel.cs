@@ -106,7 +106,7 @@ public class ChatPanel : MonoBehaviour {
             return;
         }
 
-        if (inputText.text != string.Empty && inputText.text != string.Empty) {
+        if (inputText.text != string.Empty) {
             // This is a 5-second cooldown. For example, 1.2 s after the last send, Ceil(3.8) shows
             // 4. With MinValue, the first send always passes.
             int secondsCount = (int)Mathf.Ceil((float)(5 - (DateTime.Now - lastSendTime).TotalSeconds));

@@ -94,8 +94,7 @@ public class CommonMethod
             // values are favoured.
             rates[max - i] = (float)Math.Pow(i, weight) / total;
         }
-        int num = RandomHit(rates) + min;
-        return num;
+        return RandomHit(rates) + min;
     }
 
     /// <summary>

@@ -108,8 +108,8 @@ public class ControlPanel : MonoBehaviour
 
                 // The colour fades from green to red as time runs out: with 60 seconds total and
                 // 15 left, r = 191 and g = 63.
-                byte r = (byte)(255.0f * (1 - (float)residueTime / (float)GameData.gameTimeCount));
-                byte g = (byte)(255.0f * (float)residueTime / (float)(GameData.gameTimeCount));
+                byte r = (byte)(255.0f * (1 - (float)residueTime / GameData.gameTimeCount));
+                byte g = (byte)(255.0f * residueTime / GameData.gameTimeCount);
                 byte b = 0x00;
 
                 // The NGUI colour tag "[RRGGBB]" in front of the text sets the label colour.

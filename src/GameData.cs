@@ -303,8 +303,7 @@ public class GameData
         }
         // Mode 1 decodes and mode 0 encodes with the same key. Parse throws if the stored text is
         // not a number.
-        double temp = double.Parse(CommonFunction.GameCtrol2(1, currentRecord, key));
-        return temp;
+        return double.Parse(CommonFunction.GameCtrol2(1, currentRecord, key));
     }
 
     public static void SetCurrentRecord(double currentRecord)
@@ -324,8 +323,7 @@ public class GameData
         {
             return 0;
         }
-        int temp = int.Parse(CommonFunction.GameCtrol2(1, ingot, key));
-        return temp;
+        return int.Parse(CommonFunction.GameCtrol2(1, ingot, key));
     }
 
     public static void SetIngot(int ingot)
@@ -344,8 +342,7 @@ public class GameData
         {
             return 0;
         }
-        int temp = int.Parse(CommonFunction.GameCtrol2(1, oil, key));
-        return temp;
+        return int.Parse(CommonFunction.GameCtrol2(1, oil, key));
     }
 
     public static void SetOil(int oil)
@@ -382,9 +379,8 @@ public class GameData
     /// <returns></returns>
     public static bool GuidCheck(enGuid guid)
     {
-        // A step is valid only if it directly follows the current one; the byte cast keeps the
-        // comparison to the enum's underlying value.
-        return (byte)(currentGuid + 1) == (byte)guid;
+        // A step is valid only if it directly follows the current one.
+        return currentGuid + 1 == guid;
     }
 
     

@@ -71,7 +71,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
         GameData.screenWidthScale = 960f / Screen.width;
         GameData.screenHeightScale = 540f / Screen.height;
         //屏幕不休眠
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
     }
 
@@ -724,7 +724,7 @@ public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener
     void DoIngotChange(Dictionary<byte, object> data)
     {
         //有正数和负数
-        int change = (int)data[(byte)IngotChangeParameterCode.IngotChange] - GameData.GetIngot(); ;
+        int change = (int)data[(byte)IngotChangeParameterCode.IngotChange] - GameData.GetIngot();
 
         //把服务器发过来的数量设置为自己的
         GameData.SetIngot((int)data[(byte)IngotChangeParameterCode.IngotChange]);

@@ -51,7 +51,7 @@ public class Resize : MonoBehaviour
         if (setCamera != null && !setCamera.isOrthoGraphic)
         {
             // e.g. 1024x768 gives 960*768/(1024*540) ≈ 1.333; a 16:9 screen gives 1.
-            float wAndH = (float)(manualWidth * Screen.height) / (float)(Screen.width * manualHeight);
+            float wAndH = (float)(manualWidth * Screen.height) / (Screen.width * manualHeight);
             float halfFOVR = Mathf.Tan(Mathf.PI * currentFOV / 2 / 180);
             float halfResultR = halfFOVR * wAndH;
             // e.g. currentFOV 60: tan 30° ≈ 0.577, times 1.333 ≈ 0.770, atan ≈ 37.6°, doubled ≈
