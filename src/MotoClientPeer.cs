@@ -5,7 +5,7 @@ using ExitGames.Client.Photon;
 using CommonDll;
 using System.Collections.Generic;
 using com.google.zxing.qrcode.encoder;
-using UMeng;
+using Umeng;
 
 //游戏客户端的网络通讯类
 public class MotoClientPeer : MonoBehaviour, IPhotonPeerListener

@@ -1,6 +1,6 @@
 // Stand-in for the Umeng analytics SDK (Analytics, GA): every call is recorded in Analytics.reports and printed;
-// there is no online config here. Also the placeholder namespaces UMeng and com.google.zxing.qrcode.encoder,
-// which the scripts name in `using` but never use.
+// there is no online config here. Also the placeholder namespace com.google.zxing.qrcode.encoder, which the
+// scripts name in `using` but never use.
 using System;
 using System.Collections.Generic;
 
@@ -45,11 +45,6 @@ namespace Umeng
         public static void Use(string item, int amount, double price) { Analytics.Report("GA.Use", item, amount, price); }
         public static void Buy(string item, int amount, double price) { Analytics.Report("GA.Buy", item, amount, price); }
     }
-}
-
-namespace UMeng
-{
-    internal static class Placeholder { }
 }
 
 namespace com.google.zxing.qrcode.encoder
