@@ -4,7 +4,7 @@ using CommonDll;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10-20: the panels around the race.
+// The panels around the race.
 public class PanelTests
 {
     static void AddPlayer(GameServer server, string nick, int best)

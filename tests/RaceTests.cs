@@ -2,7 +2,7 @@ using CommonDll;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-8: driving, the race HUD, bombs, crash and revive.
+// Driving, the race HUD, bombs, crash and revive.
 public class RaceTests
 {
     static Vector2 At(UIButton button) => new Vector2(button.transform.position.x, button.transform.position.y);

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 22, 23 and 25: the start, ads and analytics, and the screen helpers.
+// The start, ads and analytics, and the screen helpers.
 public class StartAndScreenTests
 {
     [Fact]

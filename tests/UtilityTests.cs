@@ -4,7 +4,7 @@ using CommonDll;
 using UnityEngine;
 using Xunit;
 
-// Job 24: CommonMethod and GameData, and the protocol library they rest on.
+// CommonMethod and GameData, and the protocol library they rest on.
 public class UtilityTests
 {
     static string Stored(string field) => (string)typeof(GameData).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);

@@ -4,8 +4,8 @@ using CommonDll;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4, 9, 14 and 21: the game against the server stand-in over loopback.
-public class NetworkJobTests
+// The game against the server stand-in over loopback.
+public class NetworkTests
 {
     [Fact]
     public void LogOnShowsThePlayerAndAppliesConfig()
