@@ -246,7 +246,7 @@ public class GameData
     /// </summary>
     public const float torqueAdd = 1;
     /// <summary>
-    /// Tuning values for the car; power2 is the exponent used in clCarData's minfactor.
+    /// Tuning values for the car, read by CarControl; power2 is also the exponent in clCarData's minfactor.
     /// </summary>
     public const float torqueMax = 300;
     public const float stopSpeed = 5;
